@@ -848,14 +848,11 @@ namespace WindowsApplication1
 			// ".is" and get the extra ramdisk-as-CD option.
 			if(Path.GetExtension(peSrcDirName.Text).Remove(3).ToLower()==".is")
 			{
-				// Removing 15 characters strips "C:\boot\peboot\", leaving the key "ABCDE.ini".
-				// This only holds when the loader folder is an eight-character path like
-				// "C:\boot\".
-				BootPEIni.WriteLine(WinPEIni.Remove(0,0xf)+"=\"/minint /fastdetect /rdexportascd /rdpath="+peDir.Remove(0,3)+"\\"+Path.GetFileName(peSrcDirName.Text)+"\"");	
+				BootPEIni.WriteLine(peName.Text+".ini=\"/minint /fastdetect /rdexportascd /rdpath="+peDir.Remove(0,3)+"\\"+Path.GetFileName(peSrcDirName.Text)+"\"");	
 			}
 			else
 				{
-				BootPEIni.WriteLine(WinPEIni.Remove(0,0xf)+"=\"/minint /fastdetect /rdpath="+peDir.Remove(0,3)+"\\"+Path.GetFileName(peSrcDirName.Text)+"\"");	
+				BootPEIni.WriteLine(peName.Text+".ini=\"/minint /fastdetect /rdpath="+peDir.Remove(0,3)+"\\"+Path.GetFileName(peSrcDirName.Text)+"\"");	
 			}
 			BootPEIni.Flush();													//写入文件
 			BootPEIni.Close();													//关闭文件
