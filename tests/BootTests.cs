@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -39,6 +40,28 @@ namespace JoinWinPE.Tests
 				Assert.Equal(0, peDriver.SelectedIndex);
 				Assert.IsType<DriveInfo>(peDriver.SelectedItem);
 			});
+		}
+
+		[Fact]
+		public void LoadGrldrPutsTheBootFilesOnThePartitionAndFillsThePaths()
+		{
+			string drive = FormDriver.NewDrive();
+			FormDriver.Run(form =>
+			{
+				ComboBox startPartition = FormDriver.Get<ComboBox>(form, "startPartition");
+				ComboBox peDriver = FormDriver.Get<ComboBox>(form, "peDriver");
+				startPartition.Items.Add(drive);
+				startPartition.SelectedIndex = 0;
+				// On Windows the partition list and the install drive list hold the same drive at one index.
+				peDriver.Items[0] = drive;
+				List<string> answered = FormDriver.Answering(DialogResult.OK, () => FormDriver.Call(form, "loadGrldr_Click"));
+				Assert.Equal(new[] { "你是否确认要将Grub4dos安装到" + drive + "盘上？", "加载Grub4dos到" + drive + "盘完毕！" }, answered);
+				Assert.Equal(drive + "boot\\", FormDriver.Get<TextBox>(form, "LdDirXg").Text);
+				Assert.Equal(drive + "boot\\", FormDriver.Get<TextBox>(form, "NtDirXg").Text);
+				Assert.True(FormDriver.Get<Button>(form, "editMenu").Enabled);
+			});
+			Assert.Equal(File.ReadAllText("g4d/grldr"), File.ReadAllText(drive + "grldr"));
+			Assert.Equal(File.ReadAllText("g4d/boot/grub/menu.lst"), File.ReadAllText(drive + "boot/grub/menu.lst"));
 		}
 	}
 }

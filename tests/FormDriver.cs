@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
@@ -32,6 +34,36 @@ namespace JoinWinPE.Tests
 			try { typeof(Form1).Assembly.EntryPoint.Invoke(null, null); }
 			finally { Application.Idle -= idle; }
 			if (error != null) error.Throw();
+		}
+
+		// Answers each modal window that opens while act runs with answer, and gives their texts.
+		public static List<string> Answering(DialogResult answer, Action act)
+		{
+			List<string> texts = new List<string>();
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate
+			{
+				foreach (Form open in new List<Form>(Application.OpenForms.Cast<Form>()))
+					if (open.Modal && open.DialogResult == DialogResult.None)
+					{
+						FieldInfo message = open.GetType().GetField("msgbox_text", Private);
+						texts.Add(message != null ? (string)message.GetValue(open) : open.Text);
+						open.DialogResult = answer;
+					}
+			};
+			timer.Start();
+			try { act(); }
+			finally { timer.Dispose(); }
+			return texts;
+		}
+
+		// A new folder under the temp folder, standing for a drive.
+		public static string NewDrive()
+		{
+			string drive = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + "/";
+			Directory.CreateDirectory(drive);
+			return drive;
 		}
 
 		public static T Get<T>(Form1 form, string name)
