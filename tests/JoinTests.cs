@@ -12,12 +12,6 @@ namespace JoinWinPE.Tests
 	// 合盘设置 and 开始合盘.
 	public class JoinTests
 	{
-		static string Read(string file, long offset, int count)
-		{
-			byte[] bytes = File.ReadAllBytes(file);
-			return Encoding.ASCII.GetString(bytes, (int)offset, count);
-		}
-
 		[Fact]
 		public void StartJoinInSameFolderModeCopiesWritesAndPatches()
 		{
@@ -50,13 +44,13 @@ namespace JoinWinPE.Tests
 				"BootPath=\"\\MYPE\\SYSTEM32\\\"",
 				"ABCDE.ini=\"/minint /fastdetect /rdexportascd /rdpath=" + (boot + "ABCDE").Remove(0, 3) + "\\WINPE.IS_\"",
 			}, File.ReadAllLines(drive + "boot/peboot/ABCDE.ini"));
-			string loader = drive + "boot/LDABCDE";
+			byte[] loader = File.ReadAllBytes(drive + "boot/LDABCDE");
 			string iniPath = (boot + "peboot\\ABCDE.ini").Remove(0, 3);
 			string ntdetect = (boot + "ntdetect.com").Remove(0, 2);
-			Assert.Equal("ABCDE.ini", Read(loader, 161952, 9));
-			Assert.Equal(iniPath, Read(loader, 173106, iniPath.Length));
-			Assert.Equal("MYPE", Read(loader, 173307, 4));
-			Assert.Equal(ntdetect, Read(loader, 254344, ntdetect.Length));
+			Assert.Equal("ABCDE.ini", Encoding.ASCII.GetString(loader, 161952, 9));
+			Assert.Equal(iniPath, Encoding.ASCII.GetString(loader, 173106, iniPath.Length));
+			Assert.Equal("MYPE", Encoding.ASCII.GetString(loader, 173307, 4));
+			Assert.Equal(ntdetect, Encoding.ASCII.GetString(loader, 254344, ntdetect.Length));
 			string menu = File.ReadAllText(drive + "boot/grub/menu.lst", Encoding.GetEncoding("gb2312"));
 			Assert.EndsWith("title >                         启动 ABCDE WinPE系统\nmap +1 (hd0)\nchainloader " + boot.Replace("\\", "/").Remove(0, 2) + "LDABCDE\nboot\n", menu);
 		}
