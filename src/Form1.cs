@@ -799,11 +799,18 @@ namespace WindowsApplication1
 		{
 			// For example, "C:\boot\" and "ABCDE" give "C:\boot\LDABCDE".
 			string LdPath=LdDirXg.Text+"LD"+peName.Text;
-			// The name must be exactly five characters. It is used for the loader name, the image
-			// folder and the ini file name.
-			if(peName.Text.Length!=5) 
+			// The name must be exactly five English characters, one byte each in the loader. It is
+			// used for the loader name, the image folder and the ini file name.
+			if(peName.Text.Length!=5 || System.Text.Encoding.UTF8.GetByteCount(peName.Text)!=5) 
 			{
 				MessageBox.Show("【WinPE合盘名称】必须是五个英文字符！");
+				return;
+			}
+			// The loader holds the directory name in four bytes, and the ini's BootPath must name
+			// the same directory.
+			if(WXPE.Text.Length!=4 || System.Text.Encoding.UTF8.GetByteCount(WXPE.Text)!=4)
+			{
+				MessageBox.Show("【WinPE启动目录】必须是四个英文字符！");
 				return;
 			}
 			if(LdDirXg.Text=="" || NtDirXg.Text=="")
@@ -819,6 +826,9 @@ namespace WindowsApplication1
 			}
 			if(peSrcDirName.Text=="")
 			{MessageBox.Show("无法合盘，缺少WinPE的镜像文件");return;}
+			// Root mode, the menu entry and bootfont.bin all go to the install drive.
+			if(peDriver.SelectedItem==null && (Gdir.Checked || addMenuFileCheck.Checked || copyBootfontCheck.Checked))
+			{MessageBox.Show("必须选择【WinPE安装位置】！");return;}
 			toolStripProgressBar1.Value=0;
 			if(!File.Exists(NtDirXg.Text+"ntdetect.com"))
 			{File.Copy(Application.StartupPath+"\\ntdetect.com",NtDirXg.Text+"ntdetect.com");}
@@ -832,11 +842,11 @@ namespace WindowsApplication1
 			// the first three characters are a drive prefix, which is removed below.
 			string peDir=Tdir.Checked?LdDirXg.Text+peName.Text:peDriver.SelectedItem.ToString()+peName.Text;
 			if(!Directory.Exists(peDir)) {Directory.CreateDirectory(peDir);}	//创建Boot\TWinPE这样的目录
-			File.Copy(peSrcDirName.Text,peDir+"\\"+Path.GetFileName(peSrcDirName.Text));//主文件转移
+			File.Copy(peSrcDirName.Text,peDir+"\\"+Path.GetFileName(peSrcDirName.Text),true);//主文件转移
 			toolStripProgressBar1.Value=40;
 			if(peOutDirName.Items.Count!=0)
 				foreach(string sPath in peOutDirName.Items)
-					if(sPath!="") {File.Copy(sPath,peDir+"\\"+Path.GetFileName(sPath));}
+					if(sPath!="") {File.Copy(sPath,peDir+"\\"+Path.GetFileName(sPath),true);}
 			toolStripProgressBar1.Value=80;
 			if(!Directory.Exists(LdDirXg.Text+"peboot")) {Directory.CreateDirectory(LdDirXg.Text+"peboot");}//不存在Boot\peboot目录
 			string WinPEIni=LdDirXg.Text+"peboot\\"+peName.Text+".ini";			//WinPE系统Ini文件名
@@ -858,8 +868,8 @@ namespace WindowsApplication1
 			BootPEIni.Close();													//关闭文件
 			FileStream LdWinPE=new FileStream(LdPath,FileMode.Open);			//LDWinPE文件
 
-			// Only a four-character directory name other than the default is patched. Any other
-			// value leaves the loader's built-in name as it is.
+			// Only a directory name other than the default is patched; the default is the loader's
+			// built-in name.
 			if(WXPE.Text!="WXPE" && WXPE.Text.Length==4)
 			{
 				bytes=System.Text.Encoding.ASCII.GetBytes(WXPE.Text);			//将WinPE目录转为字节

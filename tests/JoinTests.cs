@@ -32,7 +32,8 @@ namespace JoinWinPE.Tests
 				FormDriver.Get<TextBox>(form, "WXPE").Text = "MYPE";
 				FormDriver.Get<TextBox>(form, "peSrcDirName").Text = files[0];
 				FormDriver.Get<ListBox>(form, "peOutDirName").Items.AddRange(files.Skip(1).ToArray());
-				Assert.Equal(new[] { "WinPE合盘完毕！" }, FormDriver.Answering(DialogResult.OK, () => FormDriver.Call(form, "StartJoin_Click")));
+				// A second join with the same name and folder goes over the first.
+				Assert.Equal(new[] { "WinPE合盘完毕！", "WinPE合盘完毕！" }, FormDriver.Answering(DialogResult.OK, () => { FormDriver.Call(form, "StartJoin_Click"); FormDriver.Call(form, "StartJoin_Click"); }));
 			});
 			Assert.True(File.Exists(drive + "boot/ntdetect.com"));
 			foreach (string file in files)
@@ -121,6 +122,9 @@ namespace JoinWinPE.Tests
 				NtDirXg.Text = drive + "boot\\";
 				Assert.Equal(new[] { "【WinPE合盘名称】必须是五个英文字符！" }, startJoin());
 				peName.Text = "ABCDE";
+				FormDriver.Get<TextBox>(form, "WXPE").Text = "WXP";
+				Assert.Equal(new[] { "【WinPE启动目录】必须是四个英文字符！" }, startJoin());
+				FormDriver.Get<TextBox>(form, "WXPE").Text = "WXPE";
 				LdDirXg.Text = "";
 				Assert.Equal(new[] { "必须指定【启动引导文件放置位置】和【NTDETECT.COM放置位置】!" }, startJoin());
 				LdDirXg.Text = drive + "boot\\";
@@ -128,6 +132,9 @@ namespace JoinWinPE.Tests
 				Assert.Equal(new[] { "【启动引导文件放置位置】和【NTDETECT.COM放置位置】不在一个盘上,\n\r合盘的WinPE将无法启动！" }, startJoin());
 				NtDirXg.Text = drive + "boot\\";
 				Assert.Equal(new[] { "无法合盘，缺少WinPE的镜像文件" }, startJoin());
+				// The menu entry is checked, and it goes to the install drive, which is not chosen.
+				FormDriver.Get<TextBox>(form, "peSrcDirName").Text = drive + "WINPE.IS_";
+				Assert.Equal(new[] { "必须选择【WinPE安装位置】！" }, startJoin());
 			});
 			Assert.Empty(Directory.GetFileSystemEntries(drive));
 		}
