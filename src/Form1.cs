@@ -971,12 +971,12 @@ namespace WindowsApplication1
 			DialogResult result=MessageBox.Show("你是否确认要将Grub4dos安装到"+startPartition.SelectedItem.ToString()+"盘上？","加载Grub4dos",MessageBoxButtons.OKCancel);
 			if(result==DialogResult.OK)
 			{
-				// "g4d" is relative, so it resolves against the current working directory.
-				CopyFolder("g4d",startPartition.SelectedItem.ToString());			//copy东西
+				CopyFolder(Application.StartupPath+"\\g4d",startPartition.SelectedItem.ToString());			//copy东西
 				MessageBox.Show("加载Grub4dos到"+startPartition.SelectedItem.ToString()+"盘完毕！");
+				peDriver.SelectedIndex=startPartition.SelectedIndex;				//安装位置回到启动分区
 				if(hideBoot.Checked)
 				{
-					// Uses peDriver, which the partition list keeps on the same index.
+					// Uses peDriver, which is set back to the partition's index above.
 					DirectoryInfo dir=new DirectoryInfo(peDriver.SelectedItem.ToString()+"boot\\");
 					dir.Attributes |= FileAttributes.Hidden;//将目录属性设为隐藏
 					FileInfo boot=new FileInfo(peDriver.SelectedItem.ToString()+"grldr");
