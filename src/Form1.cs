@@ -1002,9 +1002,9 @@ namespace WindowsApplication1
 			// DeviceID.
 			ManagementObject mo = new ManagementObject("Win32_LogicalDisk.DeviceID=\""+startPartition.SelectedItem.ToString().Remove(2)+"\"");				
 			ListViewItem lvi = new ListViewItem(mo["DeviceID"].ToString()); //盘符
-			lvi.SubItems.Add(mo["VolumeName"].ToString());					//标签
+			lvi.SubItems.Add(Convert.ToString(mo["VolumeName"]));					//标签
 			lvi.SubItems.Add(mo["Description"].ToString());				//描述
-			lvi.SubItems.Add(mo["FileSystem"].ToString());					//文件系统
+			lvi.SubItems.Add(Convert.ToString(mo["FileSystem"]));					//文件系统
 			string size=Math.Round((Convert.ToDouble(mo["size"]))/1000000000,0)+"GB";				//最小单位就是字节吧
 			string free=Math.Round((Convert.ToDouble(mo["FreeSpace"]))/1000000000,0)+"GB";			//最小单位就是字节吧
 			lvi.SubItems.Add(size);											//大小
