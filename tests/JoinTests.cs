@@ -117,14 +117,15 @@ namespace JoinWinPE.Tests
 				TextBox peName = FormDriver.Get<TextBox>(form, "peName");
 				TextBox LdDirXg = FormDriver.Get<TextBox>(form, "LdDirXg");
 				TextBox NtDirXg = FormDriver.Get<TextBox>(form, "NtDirXg");
+				TextBox WXPE = FormDriver.Get<TextBox>(form, "WXPE");
 				peName.Text = "ABCD";
 				LdDirXg.Text = drive + "boot\\";
 				NtDirXg.Text = drive + "boot\\";
 				Assert.Equal(new[] { "【WinPE合盘名称】必须是五个英文字符！" }, startJoin());
 				peName.Text = "ABCDE";
-				FormDriver.Get<TextBox>(form, "WXPE").Text = "WXP";
+				WXPE.Text = "WXP";
 				Assert.Equal(new[] { "【WinPE启动目录】必须是四个英文字符！" }, startJoin());
-				FormDriver.Get<TextBox>(form, "WXPE").Text = "WXPE";
+				WXPE.Text = "WXPE";
 				LdDirXg.Text = "";
 				Assert.Equal(new[] { "必须指定【启动引导文件放置位置】和【NTDETECT.COM放置位置】!" }, startJoin());
 				LdDirXg.Text = drive + "boot\\";
