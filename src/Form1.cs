@@ -943,9 +943,9 @@ namespace WindowsApplication1
 			{
 				// Keeps only the last character of a name such as "\\.\PHYSICALDRIVE0" to build
 				// "(hd0)". The disk number is therefore read as a single digit.
-				string name="("+"hd"+mo.Properties["name"].Value.ToString().Remove(0,mo.Properties["name"].Value.ToString().Length-1)+")";
+				string name="(hd"+mo.Properties["name"].Value.ToString().Remove(0,mo.Properties["name"].Value.ToString().Length-1)+")";
 				// Uses decimal gigabytes, so 500107862016 bytes shows as "500GB".
-				string size=Math.Round((Convert.ToDouble(mo.Properties["size"].Value)/(1000000000)),0)+"GB";
+				string size=Math.Round(Convert.ToDouble(mo.Properties["size"].Value)/1000000000,0)+"GB";
 				startDriver.Items.Add(name+mo.Properties["InterfaceType"].Value+"["+size+"]");
 			}
 		}
@@ -1005,8 +1005,8 @@ namespace WindowsApplication1
 			lvi.SubItems.Add(Convert.ToString(mo["VolumeName"]));					//标签
 			lvi.SubItems.Add(mo["Description"].ToString());				//描述
 			lvi.SubItems.Add(Convert.ToString(mo["FileSystem"]));					//文件系统
-			string size=Math.Round((Convert.ToDouble(mo["size"]))/1000000000,0)+"GB";				//最小单位就是字节吧
-			string free=Math.Round((Convert.ToDouble(mo["FreeSpace"]))/1000000000,0)+"GB";			//最小单位就是字节吧
+			string size=Math.Round(Convert.ToDouble(mo["size"])/1000000000,0)+"GB";				//最小单位就是字节吧
+			string free=Math.Round(Convert.ToDouble(mo["FreeSpace"])/1000000000,0)+"GB";			//最小单位就是字节吧
 			lvi.SubItems.Add(size);											//大小
 			lvi.SubItems.Add(free);											//可用空间
 			listView1.Items.Add(lvi);
