@@ -876,7 +876,7 @@ namespace WindowsApplication1
 				// These are fixed byte offsets into the bundled LDWinPE file. They hold only for
 				// that exact file, and each string is written in place without changing the file
 				// length.
-				LdWinPE.Seek(173063+244,SeekOrigin.Begin);						//指到LDWinPE的特定位置
+				LdWinPE.Seek(173307,SeekOrigin.Begin);						//指到LDWinPE的特定位置
 				LdWinPE.Write(bytes,0,bytes.Length);							//设置WinPE目录
 			}
 			bytes=System.Text.Encoding.ASCII.GetBytes(NtDirXg.Text+"ntdetect.com");	//引导直接读取ntdetect.com即可,不能在内存中完成操作
